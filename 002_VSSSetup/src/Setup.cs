@@ -106,6 +106,7 @@ namespace VSS_Setup
                 // "\CoSpaceRobot Studio\ADC-2022" gives "D:\CoSpaceRobot Studio\ADC-2022".
                 tB_DIR.Text = tB_DIR.Text.Replace("\\\\", "\\");
                 II.CSRS_Dir=tB_DIR.Text;
+                LoadDSI();
             }
         }
 
