@@ -37,6 +37,19 @@ namespace CSR
 			int len = (int)(tPtr - ptr);
 			return new string(ptr, 0, len, System.Text.Encoding.UTF8);
 		}
+        /// <summary>
+        /// Creates the native loader and has it load the AI file. On failure the loader is
+        /// released and m_loader stays null.
+        /// </summary>
+        public bool LoadAI(string FileName)
+        {
+            m_loader = NativeLoader.New();
+            if (NativeLoader.LoadAI(m_loader, FileName))
+                return true;
+            ReleaseLoader();
+            m_loader = null;
+            return false;
+        }
         public void UnLoadAI()
         {
             // Only the call goes through the local copy; Free and the reset use the field, and

@@ -100,6 +100,26 @@ namespace CSR
                 return Name;
         }
         /// <summary>
+        /// The condition as C text in parentheses: one range test per sensor whose range is
+        /// narrower than the sensor's Min..Max, joined by AndOr, with Adv_State joined too when
+        /// bAdv is set and it isn't empty. A state that narrows nothing is always true.
+        /// </summary>
+        public string GenerateStateString(bool bAdv)
+        {
+            List<string> tests = new List<string>();
+            foreach (SM_Sensor sensor in sensors)
+            {
+                ParameterDesp pin = AI_Manager.Sensors[sensor.index];
+                if (sensor.ValMin > pin.Min || sensor.ValMax < pin.Max)
+                    tests.Add("(" + pin.Name + ">=" + sensor.ValMin + " && " + pin.Name + "<=" + sensor.ValMax + ")");
+            }
+            if (bAdv && !string.IsNullOrWhiteSpace(Adv_State))
+                tests.Add("(" + Adv_State + ")");
+            if (tests.Count == 0)
+                return "(1)";
+            return "(" + string.Join(" " + AndOr + " ", tests) + ")";
+        }
+        /// <summary>
         /// Deep copy: each sensor range is copied field by field into new objects.
         /// </summary>
         public SM_State Clone()
@@ -244,6 +264,28 @@ namespace CSR
         }
      }
     
+
+    /// <summary>
+    /// A saved AI: the team, the board's pins, the user's extra C code and the nodes of Game0.
+    /// </summary>
+    [Serializable]
+    public class SM_AI
+    {
+        public string TeamName;
+        public MotherBoard_Interface MB_Interface;
+        public string AdvFunction;
+        public List<SM_Node> Nodes0;
+        public FunctionDesp Game0;
+        public FunctionDesp OnTimerFunc;
+
+        public SM_AI()
+        {
+            MB_Interface = new MotherBoard_Interface();
+            Nodes0 = new List<SM_Node>();
+            Game0 = new FunctionDesp();
+            OnTimerFunc = new FunctionDesp();
+        }
+    }
 
     /// <summary>
     /// Pin lists of the board; each list uses its own name for both the XML array and its items.
