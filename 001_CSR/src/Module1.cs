@@ -46,7 +46,7 @@ unsafe partial class Module1
 		str = str + "#ifndef CSBOT_REAL\r\n\r\n";
 		str = str + "DLL_EXPORT char* GetDebugInfo()\r\n";
 		str = str + "{\r\n";
-		str = str + textArray1[1] + "char info[3000];\r\n";
+		str = str + textArray1[1] + "static char info[3000];\r\n";
 		str = str + textArray1[1] + "sprintf(info, \"";
 
 		var enumerator = declaredVars.GetEnumerator();
