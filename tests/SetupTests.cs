@@ -25,13 +25,12 @@ public class SetupTests : IDisposable
     string DesktopLink => Environment.GetFolderPath(Environment.SpecialFolder.Desktop) + "/" + appDir + ".lnk";
     string MenuDir => Environment.GetFolderPath(Environment.SpecialFolder.StartMenu) + "\\Programs\\" + appDir;
 
-    Setup.InstallInfo Package(bool bMap, Setup.LanguageID lan, Setup.GP_AppID appID = Setup.GP_AppID.KS2)
+    void Package(bool bMap, Setup.LanguageID lan, Setup.GP_AppID appID = Setup.GP_AppID.KS2)
     {
         var ii = new Setup.InstallInfo { App_Dir = appDir, bMap = bMap, LanguageID = lan, AppID = appID, MapID = "M" + appDir,
             Decription = "Test package", StartMenuDirectory = appDir, InstallLinkName = "\\" + appDir + ".lnk" };
         ObjectXMLSerializer<Setup.InstallInfo>.Save(ii, Base + "install.xml");
         Put(Base + "/DATA/ADC/Bin/a.txt", "data");
-        return ii;
     }
 
     static void Put(string file, string text)
