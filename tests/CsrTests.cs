@@ -131,6 +131,11 @@ public unsafe class CsrTests : IDisposable
             loader.UnLoadAI();
             AssertNoLoader(loader);
         }
+        var disposed = new AILoader();
+        Assert.True(disposed.LoadAI(file));
+        disposed.Dispose();
+        Assert.Equal(-1, disposed.GetGameID());
+        disposed.Dispose();
     }
 
     [Fact]

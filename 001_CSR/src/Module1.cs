@@ -583,7 +583,7 @@ unsafe partial class Module1
 								str = str + textArray[4] + "WheelRight = 0;\r\n";
 								str = str + textArray[4] + durationStr + " = 0;\r\n";
 								str = str + textArray[3] + "}\r\n";
-								str = str + textArray[3] + "else if (Compass > 180 && Compass < 205)\r\n";
+								str = str + textArray[3] + "else if (Compass > 180 && Compass < 195)\r\n";
 								str = str + textArray[3] + "{\r\n";
 								str = str + textArray[4] + "WheelLeft = 10;\r\n";
 								str = str + textArray[4] + "WheelRight = -10;\r\n";

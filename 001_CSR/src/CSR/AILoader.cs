@@ -187,13 +187,14 @@ namespace CSR
 
         /// <summary>
         /// Only the disposing path releases the native loader; Delete is called whether or not
-        /// m_loader is null.
+        /// m_loader is null, and m_loader is then reset so later calls see no loader.
         /// </summary>
         protected void Dispose(Boolean b)
         {
             if (b)
             {
                 NativeLoader.Delete(m_loader);
+                m_loader = null;
             }
         }
 
