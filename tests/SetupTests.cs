@@ -185,11 +185,11 @@ public class SetupTests : IDisposable
         Assert.Equal("data", File.ReadAllText(Folder + "/ADC/Bin/a.txt"));
         Assert.Equal("english", File.ReadAllText(Folder + "/ADC/Bin/lang.txt"));
         Assert.Contains("TargetPath=" + dir + "\\ADC\\Bin\\CLR.ADC.exe", File.ReadAllLines(DesktopLink));
-        Assert.True(File.Exists(MenuDir + "\\" + appDir + ".lnk"));
+        Assert.Contains("TargetPath=" + dir + "\\ADC\\Bin\\CLR.ADC.exe", File.ReadAllLines(MenuDir + "\\" + appDir + ".lnk"));
         var gps = Gps();
         Assert.Equal(Setup.LanguageID.English, gps.CoreLanID);
         Assert.Equal(Setup.GP_AppID.KCP, gps.AppID);
-        Assert.Equal("M" + appDir, gps.MapIDs[0]);
+        Assert.Equal(new[] { null, null, null, null, "M" + appDir, null }, gps.MapIDs);
     }
 
     [Fact]
@@ -212,7 +212,6 @@ public class SetupTests : IDisposable
         var shown = Answer(DialogResult.OK, () => Click(form, "bt_Install"));
         Assert.Equal(new[] { "The folder of CoSpace Robot Studio is not correct!" }, shown);
         Assert.Null(Field<System.Threading.Thread>(form, "InstallThread"));
-        Directory.Delete("/tmp/short");
     }
 
     [Fact]
@@ -228,7 +227,7 @@ public class SetupTests : IDisposable
     }
 
     [Fact]
-    public void MapPackage_WithoutLanguage_IsFiledUnderThePreviousAppID_AndCopiesNoLanguageFolder()
+    public void MapPackage_WithoutLanguage_IsFiledUnderItsOwnAppID_AndCopiesNoLanguageFolder()
     {
         Package(true, Setup.LanguageID.None, Setup.GP_AppID.KCS);
         Put(Base + "/Bin_EN/ADC/Bin/lang.txt", "english");
@@ -241,11 +240,27 @@ public class SetupTests : IDisposable
         Assert.Equal(new[] { "Installed Successfully!" }, shown);
         var gps = Gps();
         Assert.Equal(Setup.LanguageID.Chinese, gps.CoreLanID);
-        Assert.Equal("M" + appDir, gps.MapIDs[(int)Setup.GP_AppID.KSP]);
-        Assert.Null(gps.MapIDs[(int)Setup.GP_AppID.KCS]);
+        Assert.Equal("M" + appDir, gps.MapIDs[(int)Setup.GP_AppID.KCS]);
+        Assert.Null(gps.MapIDs[(int)Setup.GP_AppID.KSP]);
         Assert.Equal(Setup.GP_AppID.KCS, gps.AppID);
         Assert.False(File.Exists(Folder + "/ADC/Bin/lang.txt"));
         Assert.False(File.Exists(DesktopLink));
+    }
+
+    [Fact]
+    public void UnreadableSysGps_StartsAfresh_AndAPackageWithoutAppID_FilesNoMap()
+    {
+        Package(true, Setup.LanguageID.English, Setup.GP_AppID.None);
+        Put(Folder + "/ADC/MapLib/sys.GPS", "not xml");
+        var form = StartIn();
+        Assert.Equal(new[] { "Installed Successfully!" }, Answer(DialogResult.OK, () => Click(form, "bt_Install"), () => form.IsDisposed));
+        Assert.Equal(Setup.GP_AppID.None, Gps().AppID);
+        Assert.All(Gps().MapIDs, Assert.Null);
+
+        Package(true, Setup.LanguageID.English, Setup.GP_AppID.KSS);
+        form = StartIn();
+        Assert.Equal(new[] { "Installed Successfully!" }, Answer(DialogResult.OK, () => Click(form, "bt_Install"), () => form.IsDisposed));
+        Assert.Equal("M" + appDir, Gps().MapIDs[(int)Setup.GP_AppID.KSS]);
     }
 
     [Fact]

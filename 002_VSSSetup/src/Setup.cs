@@ -104,7 +104,7 @@ namespace VSS_Setup
                 tB_DIR.Text = fbd.SelectedPath + "\\CoSpaceRobot Studio\\" + II.App_Dir;                
                 // Collapses the doubled separator when a drive root is picked, e.g. "D:\" +
                 // "\CoSpaceRobot Studio\ADC-2022" gives "D:\CoSpaceRobot Studio\ADC-2022".
-                tB_DIR.Text = tB_DIR.Text.Replace("\\\\", "\\");
+                tB_DIR.Text = tB_DIR.Text.Replace("\\\\CoSpaceRobot Studio\\", "\\CoSpaceRobot Studio\\");
                 II.CSRS_Dir=tB_DIR.Text;
                 LoadDSI();
             }
@@ -126,8 +126,6 @@ namespace VSS_Setup
         {
             try
             {
-                Directory.CreateDirectory(tB_DIR.Text);
-
                 // Folders shorter than 12 characters are refused.
                 if (tB_DIR.Text == null || tB_DIR.Text.Length < 12)
                 {
@@ -135,6 +133,7 @@ namespace VSS_Setup
                     bInstallSuc = false;
                     return;
                 }
+                Directory.CreateDirectory(tB_DIR.Text);
                 // MyHelp may prompt, delete map folders, or refuse. On false the form stays as it
                 // was.
                 if (!MyHelp())
@@ -189,10 +188,10 @@ namespace VSS_Setup
             {
                 dsi = ReadSysInfo(gps_fn);
             }
-            else
+            if (dsi == null)
             {
                 dsi = new DefaultSysInfo();
-                // A missing sys.GPS takes its language from the installer file name.
+                // A missing or unreadable sys.GPS takes its language from the installer file name.
                 dsi.CoreLanID = Setup_Lan;
             }
             defSysInfo = dsi;
@@ -264,10 +263,10 @@ namespace VSS_Setup
             }
 
             //record,replace
-            cur_dsi.MapIDs[(int)cur_dsi.AppID] = II.MapID;
+            // The MapID is filed under this package's AppID; None has no slot in MapIDs.
+            if (II.AppID != GP_AppID.None)
+                cur_dsi.MapIDs[(int)II.AppID] = II.MapID;
 
-            // The MapID above is filed under the AppID read from sys.GPS. AppID switches to this
-            // package's only afterwards.
             cur_dsi.AppID = II.AppID;
 
             return true;
@@ -368,8 +367,8 @@ namespace VSS_Setup
             log.menu = DesktopDir;
             MyShortcut = (IWshRuntimeLibrary.IWshShortcut)WshShell.CreateShortcut(DesktopDir + II.InstallLinkName);
             log.files.Add(DesktopDir + II.InstallLinkName);
-            MyShortcut.TargetPath = II.CSRS_Dir + "\\bin\\CLR.ADC.exe";            
-            MyShortcut.WorkingDirectory = II.CSRS_Dir + "\\bin\\";
+            MyShortcut.TargetPath = II.CSRS_Dir + "\\ADC\\Bin\\CLR.ADC.exe";            
+            MyShortcut.WorkingDirectory = II.CSRS_Dir + "\\ADC\\Bin\\";
             MyShortcut.Description = II.Decription;
             MyShortcut.IconLocation = II.CSRS_Dir  + II.IconFile;
             MyShortcut.Save();
