@@ -168,7 +168,7 @@ public unsafe class CsrTests : IDisposable
     {
         Robot();
         string c = Path.Combine(dir, "robot.c"), run = Path.Combine(dir, "run"), harness = Path.Combine(dir, "harness.c");
-        Module1.ahv(null, c, null, "R1");
+        Module1.GenerateProgram(null, c, null, "R1");
         // Each argument is one tick: the inputs US_Front,Compass, then OnTimer; the debug line is printed.
         File.WriteAllText(harness, @"#include <stdio.h>
 void SetDataAI(volatile int *packet, volatile int *AI_IN); void OnTimer(void); char *GetDebugInfo(void);
@@ -209,11 +209,11 @@ int main(int argc, char **argv)
     }
 
     [Fact]
-    public void Ahk_PutsEachNodeUnderTheLastNodeOneLevelUp()
+    public void BuildTree_PutsEachNodeUnderTheLastNodeOneLevelUp()
     {
         var nodes = new[] { 0, 1, 2, 1, 0, 1 }.Select((level, i) => new SM_Node { Name = "N" + i, Level = level }).ToList();
         var root = new TreeNode();
-        Module1.ahk(null, root, nodes);
+        Module1.BuildTree(null, root, nodes);
         Func<TreeNode, string> shape = null;
         shape = t => ((SM_Node)t.Tag).Name + (t.Nodes.Count == 0 ? "" : "(" + string.Join(",", t.Nodes.Cast<TreeNode>().Select(shape)) + ")");
         Assert.Equal("N0(N1(N2),N3),N4(N5)", string.Join(",", root.Nodes.Cast<TreeNode>().Select(shape)));
@@ -224,7 +224,7 @@ int main(int argc, char **argv)
     {
         Node("A", 0, ACTION_TYPE.Default, TribotKeyAction.None, 0).Action.actuators.ForEach(a => a.val = new[] { 5, 6, 0, -1 }[a.index]);
         Node("B", 0, ACTION_TYPE.Default, TribotKeyAction.None, 0).Action.actuators.ForEach(a => a.val = new[] { 5, 6, 7, 4 }[a.index]);
-        string[] cases = Module1.ahw(null, 0, AI_Manager.AI.Nodes0, AI_Manager.AI.Game0).Replace("\r\n", "\n").Split(new[] { "case " }, StringSplitOptions.None);
+        string[] cases = Module1.GenerateGame(null, 0, AI_Manager.AI.Nodes0, AI_Manager.AI.Game0).Replace("\r\n", "\n").Split(new[] { "case " }, StringSplitOptions.None);
         Assert.Contains("WheelLeft=5;\n            WheelRight=6;\n            LED_1 = false;\n            break;", cases[1]);
         Assert.Contains("LED_1 = true;\n            Speed=4;", cases[2]);
     }

@@ -19,7 +19,7 @@ unsafe partial class Module1
 		}
 		using (var reader = new StreamReader(args[0]))
 			AI_Manager.AI = (SM_AI)new XmlSerializer(typeof(SM_AI)).Deserialize(reader);
-		ahv(null, args[1], null, args.Length > 2 ? args[2] : "");
+		GenerateProgram(null, args[1], null, args.Length > 2 ? args[2] : "");
 		return 0;
 	}
 
@@ -28,7 +28,7 @@ unsafe partial class Module1
 	/// each counter the generated code uses and each pin of the board. declaredVars returns those
 	/// variables in the order they are declared.
 	/// </summary>
-	internal static string ahs(CSR.AI_Fun* b, out List<VariableDesp> declaredVars, string RobotID, string[] textArray1)
+	internal static string GenerateHead(CSR.AI_Fun* b, out List<VariableDesp> declaredVars, string RobotID, string[] textArray1)
 	{
 		MotherBoard_Interface mb = AI_Manager.AI.MB_Interface;
 		var names = new List<string> { "Duration", "SuperDuration", "bGameEnd", "CurAction", "CurGame", "LoadedObjects", "Teleport" };
@@ -58,7 +58,7 @@ unsafe partial class Module1
 	/// Builds the node tree: a node of Level 0 goes under root, any other under the last node
 	/// before it whose Level is one less. Each TreeNode's Tag is its node.
 	/// </summary>
-	internal static void ahk(CSR.AI_Fun* b, TreeNode root, List<SM_Node> nodes)
+	internal static void BuildTree(CSR.AI_Fun* b, TreeNode root, List<SM_Node> nodes)
 	{
 		var made = new List<TreeNode>();
 		foreach (SM_Node node in nodes)
@@ -77,7 +77,7 @@ unsafe partial class Module1
 	/// left open for the caller to close, inside it the node's counter and CurAction. The node
 	/// takes iri as its case number and joins list; iri counts up.
 	/// </summary>
-	internal static string ahx(CSR.AI_Fun* b, List<SM_Node> list, ref int iri, bool bFirst, SM_Node node, int level)
+	internal static string GenerateNodeTest(CSR.AI_Fun* b, List<SM_Node> list, ref int iri, bool bFirst, SM_Node node, int level)
 	{
 		string indent = new string(' ', 4 * level);
 		string inner = indent + "    ";

@@ -13,7 +13,7 @@ unsafe partial class Module1
 {
 			// functie ce returneaza codul complet
 
-    internal static string ahv(CSR.AI_Fun* b, string filename, TreeNode tree, string RobotID)
+    internal static string GenerateProgram(CSR.AI_Fun* b, string filename, TreeNode tree, string RobotID)
 	{
 		SM_AI SMAI = AI_Manager.AI;
 		string str;
@@ -25,7 +25,7 @@ unsafe partial class Module1
 		string[] textArray1 = new[] { "", "    ", "        ", "            ", null, null, null, null, null };
 
 
-		str = ahs(b, out declaredVars, RobotID, textArray1);
+		str = GenerateHead(b, out declaredVars, RobotID, textArray1);
 		str = str + @"
 #define CsBot_AI_C//DO NOT delete this line
 ";
@@ -135,9 +135,9 @@ unsafe partial class Module1
 		{
 			str = str + AI_Manager.AI.AdvFunction;
 		}
-		// Only Game0 is generated here. ahw returns an empty string when Nodes0 is empty, which
-		// matches the case 0 below being emitted only when Nodes0 has nodes.
-		str = str + ahw(b, 0, SMAI.Nodes0, SMAI.Game0);
+		// Only Game0 is generated here. GenerateGame returns an empty string when Nodes0 is empty,
+		// which matches the case 0 below being emitted only when Nodes0 has nodes.
+		str = str + GenerateGame(b, 0, SMAI.Nodes0, SMAI.Game0);
 
 		str = str + @"
 ";
@@ -209,7 +209,7 @@ unsafe partial class Module1
 	}
 
 
-    internal static string ahw(CSR.AI_Fun* b, int GameID, List<SM_Node> Nodes, FunctionDesp Func)
+    internal static string GenerateGame(CSR.AI_Fun* b, int GameID, List<SM_Node> Nodes, FunctionDesp Func)
 	{
 
 		string str;
@@ -231,9 +231,9 @@ unsafe partial class Module1
 			var vhRoot = new TreeNode();
 
 
-			// ahk builds the tree walked below from Nodes. Only three levels are read: top nodes,
-			// their children and grandchildren.
-			ahk(b, vhRoot, Nodes);
+			// BuildTree builds the tree walked below from Nodes. Only three levels are read: top
+			// nodes, their children and grandchildren.
+			BuildTree(b, vhRoot, Nodes);
 			List<SM_Node> list = new List<SM_Node>();
 			string stc = null;
 			var iri = 1;
@@ -270,14 +270,14 @@ unsafe partial class Module1
 				}
 				if (branch == 1)
 				{
-					// Each ahx call appends to list through the shared iri counter, and list later
+					// Each GenerateNodeTest call appends to list through the shared iri counter, and list later
 					// supplies one switch case per node. The order of these calls therefore sets
 					// the case order.
-					strInActionCode = strInActionCode + ahx(b, list, ref iri, false, stChild1, 1);
+					strInActionCode = strInActionCode + GenerateNodeTest(b, list, ref iri, false, stChild1, 1);
 				}
 				else
 				{
-					strNotInActionCode = strNotInActionCode + ahx(b, list, ref iri, false, stChild1, 1);
+					strNotInActionCode = strNotInActionCode + GenerateNodeTest(b, list, ref iri, false, stChild1, 1);
 				}
 
 				var tvpCtr1 = 0;
@@ -290,20 +290,20 @@ unsafe partial class Module1
 					{
 						if (branch == 1)
 						{
-							strInActionCode = strInActionCode + ahx(b, list, ref iri, true, stChild1, 2);
+							strInActionCode = strInActionCode + GenerateNodeTest(b, list, ref iri, true, stChild1, 2);
 						}
 						else
 						{
-							strNotInActionCode = strNotInActionCode + ahx(b, list, ref iri, true, stChild1, 2);
+							strNotInActionCode = strNotInActionCode + GenerateNodeTest(b, list, ref iri, true, stChild1, 2);
 						}
 					}
 					else if (branch == 1)
 					{
-						strInActionCode = strInActionCode + ahx(b, list, ref iri, false, stChild1, 2);
+						strInActionCode = strInActionCode + GenerateNodeTest(b, list, ref iri, false, stChild1, 2);
 					}
 					else
 					{
-						strNotInActionCode = strNotInActionCode + ahx(b, list, ref iri, false, stChild1, 2);
+						strNotInActionCode = strNotInActionCode + GenerateNodeTest(b, list, ref iri, false, stChild1, 2);
 					}
 
 					var tvpCtr2 = 0;
@@ -314,25 +314,25 @@ unsafe partial class Module1
 						{
 							if (branch == 1)
 							{
-								strInActionCode = strInActionCode + ahx(b, list, ref iri, true, stChild1, 3);
+								strInActionCode = strInActionCode + GenerateNodeTest(b, list, ref iri, true, stChild1, 3);
 							}
 							else
 							{
-								strNotInActionCode = strNotInActionCode + ahx(b, list, ref iri, true, stChild1, 3);
+								strNotInActionCode = strNotInActionCode + GenerateNodeTest(b, list, ref iri, true, stChild1, 3);
 							}
 						}
 						else if (branch == 1)
 						{
-							strInActionCode = strInActionCode + ahx(b, list, ref iri, false, stChild1, 3);
+							strInActionCode = strInActionCode + GenerateNodeTest(b, list, ref iri, false, stChild1, 3);
 						}
 						else
 						{
-							strNotInActionCode = strNotInActionCode + ahx(b, list, ref iri, false, stChild1, 3);
+							strNotInActionCode = strNotInActionCode + GenerateNodeTest(b, list, ref iri, false, stChild1, 3);
 						}
 						if (branch == 1)
 						{
-							// One closing brace is emitted after each node at every level, so ahx
-							// output for a node has to leave exactly one brace open.
+							// One closing brace is emitted after each node at every level, so the
+							// GenerateNodeTest output for a node has to leave exactly one brace open.
 							strInActionCode = strInActionCode + textArray[3] + @"}
 ";
 						}
