@@ -75,9 +75,9 @@ unsafe partial class Module1
 	/// <summary>
 	/// One node's test at the given indent: "if" (or "else if") on its condition, then a brace
 	/// left open for the caller to close, inside it the node's counter and CurAction. The node
-	/// takes iri as its case number and joins list; iri counts up.
+	/// takes caseNumber as its Index and joins list; caseNumber counts up.
 	/// </summary>
-	internal static string GenerateNodeTest(CSR.AI_Fun* b, List<SM_Node> list, ref int iri, bool bFirst, SM_Node node, int level)
+	internal static string GenerateNodeTest(CSR.AI_Fun* b, List<SM_Node> list, ref int caseNumber, bool bFirst, SM_Node node, int level)
 	{
 		string indent = new string(' ', 4 * level);
 		string inner = indent + "    ";
@@ -85,10 +85,10 @@ unsafe partial class Module1
 		string str = indent + (bFirst ? "if" : "else if") + node.State.GenerateStateString(true) + "\r\n";
 		str = str + indent + "{\r\n";
 		str = str + inner + counter + " = " + node.Action.Duration + ";\r\n";
-		str = str + inner + "CurAction = " + iri + ";\r\n";
-		node.Index = iri;
+		str = str + inner + "CurAction = " + caseNumber + ";\r\n";
+		node.Index = caseNumber;
 		list.Add(node);
-		iri++;
+		caseNumber++;
 		return str;
 	}
 }

@@ -17,9 +17,7 @@ unsafe partial class Module1
 	{
 		SM_AI SMAI = AI_Manager.AI;
 		string str;
-		var pinDescp = default(ParameterDesp);
 		var declaredVars = default(List<VariableDesp>);
-		var outputPin = default(ParameterDesp);
 		// Each entry is one indentation level of four spaces, so the index equals the nesting
 		// depth in the emitted C code.
 		string[] textArray1 = new[] { "", "    ", "        ", "            ", null, null, null, null, null };
@@ -49,30 +47,18 @@ unsafe partial class Module1
 		str = str + textArray1[1] + "static char info[3000];\r\n";
 		str = str + textArray1[1] + "sprintf(info, \"";
 
-		var enumerator = declaredVars.GetEnumerator();
-		var t = default(VariableDesp);
-		VariableDesp variable;
 		// The format string and the argument list are built in two passes over the same list in
 		// the same order, so each %d lines up with its variable. Reordering either loop would
 		// print values under the wrong names.
-		if (enumerator.MoveNext())
+		foreach (VariableDesp variable in declaredVars)
 		{
-			do
-			{
-				t = enumerator.Current;
-				str = str + t.Name + "=%d;";
-			} while (enumerator.MoveNext());
+			str = str + variable.Name + "=%d;";
 		}
 		str = str + "\"";
 		// With no declared variables the emitted call is sprintf(info, "") with no arguments.
-		var enumerator2 = declaredVars.GetEnumerator();
-		if (enumerator2.MoveNext())
+		foreach (VariableDesp variable in declaredVars)
 		{
-			do
-			{
-				variable = enumerator2.Current;
-				str = str + "," + variable.Name;
-			} while (enumerator2.MoveNext());
+			str = str + "," + variable.Name;
 		}
 		str = str + ");\r\n";
 		str = str + textArray1[1] + "return info;\r\n";
@@ -95,38 +81,28 @@ unsafe partial class Module1
 		str = str + textArray1[0] + "DLL_EXPORT void SetDataAI(volatile int* packet, volatile int *AI_IN)\r\n";
 		str = str + textArray1[0] + "{\r\n\r\n";
 		str = str + textArray1[1] + "int sum = 0;\r\n\r\n";
-		var num = 0;
-		var enumerator3 = SMAI.MB_Interface.InputPins.GetEnumerator();
-		if (enumerator3.MoveNext())
+		var slot = 0;
+		foreach (ParameterDesp inputPin in SMAI.MB_Interface.InputPins)
 		{
-			do
-			{
-				pinDescp = enumerator3.Current;
-				// Each input pin gets the next slot in order: its variable is set from AI_IN, the
-				// value is echoed into packet and added to sum. With three pins, slots 0 to 2 hold
-				// the values.
-				str = str + textArray1[1] + pinDescp.Name + " = AI_IN[" + num + "]; packet[" + num + "] = " + pinDescp.Name + "; sum += " + pinDescp.Name + ";\r\n";
-				num++;
-			} while (enumerator3.MoveNext());
+			// Each input pin gets the next slot in order: its variable is set from AI_IN, the
+			// value is echoed into packet and added to sum. With three pins, slots 0 to 2 hold
+			// the values.
+			str = str + textArray1[1] + inputPin.Name + " = AI_IN[" + slot + "]; packet[" + slot + "] = " + inputPin.Name + "; sum += " + inputPin.Name + ";\r\n";
+			slot++;
 		}
 		// The sum goes in the slot after the last pin. With three pins it lands in packet[3]; with
 		// no pins it is packet[0] = 0.
-		str = str + textArray1[1] + "packet[" + num + "] = sum;\r\n\r\n";
+		str = str + textArray1[1] + "packet[" + slot + "] = sum;\r\n\r\n";
 		str = str + textArray1[0] + "}\r\n";
 		str = str + textArray1[0] + "DLL_EXPORT void GetCommand(int *AI_OUT)\r\n";
 		str = str + textArray1[0] + "{\r\n";
-		var num2 = 0;
-		var enumerator4 = SMAI.MB_Interface.OutputPins.GetEnumerator();
-		if (enumerator4.MoveNext())
+		var outSlot = 0;
+		foreach (ParameterDesp outputPin in SMAI.MB_Interface.OutputPins)
 		{
-			do
-			{
-				outputPin = enumerator4.Current;
-				// Output pins are copied to AI_OUT in the order of OutputPins, so slot indexes
-				// match the pin order the host expects.
-				str = str + textArray1[1] + "AI_OUT[" + num2 + "] = " + outputPin.Name + ";\r\n";
-				num2++;
-			} while (enumerator4.MoveNext());
+			// Output pins are copied to AI_OUT in the order of OutputPins, so slot indexes
+			// match the pin order the host expects.
+			str = str + textArray1[1] + "AI_OUT[" + outSlot + "] = " + outputPin.Name + ";\r\n";
+			outSlot++;
 		}
 		str = str + textArray1[0] + "}\r\n";
 		// Extra user code is only added when it is longer than 10 characters; shorter text is
@@ -156,14 +132,9 @@ unsafe partial class Module1
 		// Game 10 sets every output pin to zero on each tick.
 		str = str + textArray1[2] + @"case 10:
 ";
-		var enumerator5 = AI_Manager.AI.MB_Interface.OutputPins.GetEnumerator();
-		if (enumerator5.MoveNext())
+		foreach (ParameterDesp outputPin in AI_Manager.AI.MB_Interface.OutputPins)
 		{
-			do
-			{
-				pinDescp = enumerator5.Current;
-				str = str + textArray1[3] + pinDescp.Name + "=0;\r\n";
-			} while (enumerator5.MoveNext());
+			str = str + textArray1[3] + outputPin.Name + "=0;\r\n";
 		}
 		str = str + textArray1[3] + @"break;
 ";
@@ -228,15 +199,15 @@ unsafe partial class Module1
 			var strNotInActionCode = "";
 			var innerCode = "";
 			var node = default(SM_Node);
-			var vhRoot = new TreeNode();
+			var root = new TreeNode();
 
 
 			// BuildTree builds the tree walked below from Nodes. Only three levels are read: top
 			// nodes, their children and grandchildren.
-			BuildTree(b, vhRoot, Nodes);
+			BuildTree(b, root, Nodes);
 			List<SM_Node> list = new List<SM_Node>();
-			string stc = null;
-			var iri = 1;
+			string stateCode = null;
+			var caseNumber = 1;
 			str = str + textArray[0] + "void Game" + GameID + "()\r\n" + "{\r\n";
 
 			str = str + "\r\n";
@@ -251,15 +222,15 @@ unsafe partial class Module1
 
 			var hasSuper = false;
 			var branch = 0;
-			var tvpCtr = 0;
+			var topIndex = 0;
 			// Top-level nodes of type Super, with their subtrees, go into strInActionCode. That
 			// text is placed before the Duration countdown, and every other node goes into
 			// strNotInActionCode, placed after it.
-			while (tvpCtr < vhRoot.Nodes.Count)
+			while (topIndex < root.Nodes.Count)
 			{
-				var tvpP = vhRoot.Nodes[tvpCtr];
-				var stChild1 = (SM_Node)tvpP.Tag;
-				if (stChild1.Action.type == ACTION_TYPE.Super)
+				var topNode = root.Nodes[topIndex];
+				var current = (SM_Node)topNode.Tag;
+				if (current.Action.type == ACTION_TYPE.Super)
 				{
 					branch = 1;
 					hasSuper = true;
@@ -270,64 +241,64 @@ unsafe partial class Module1
 				}
 				if (branch == 1)
 				{
-					// Each GenerateNodeTest call appends to list through the shared iri counter, and list later
-					// supplies one switch case per node. The order of these calls therefore sets
-					// the case order.
-					strInActionCode = strInActionCode + GenerateNodeTest(b, list, ref iri, false, stChild1, 1);
+					// Each GenerateNodeTest call appends to list through the shared caseNumber
+					// counter, and list later supplies one switch case per node. The order of these
+					// calls therefore sets the case order.
+					strInActionCode = strInActionCode + GenerateNodeTest(b, list, ref caseNumber, false, current, 1);
 				}
 				else
 				{
-					strNotInActionCode = strNotInActionCode + GenerateNodeTest(b, list, ref iri, false, stChild1, 1);
+					strNotInActionCode = strNotInActionCode + GenerateNodeTest(b, list, ref caseNumber, false, current, 1);
 				}
 
-				var tvpCtr1 = 0;
-				while (tvpCtr1 < tvpP.Nodes.Count)
+				var childIndex = 0;
+				while (childIndex < topNode.Nodes.Count)
 				{
-					var tvpC = tvpP.Nodes[tvpCtr1];
-					stChild1 = (SM_Node)tvpC.Tag;
+					var childNode = topNode.Nodes[childIndex];
+					current = (SM_Node)childNode.Tag;
 					// Only the first child at each level is passed true; its siblings get false.
-					if (tvpCtr1 == 0)
+					if (childIndex == 0)
 					{
 						if (branch == 1)
 						{
-							strInActionCode = strInActionCode + GenerateNodeTest(b, list, ref iri, true, stChild1, 2);
+							strInActionCode = strInActionCode + GenerateNodeTest(b, list, ref caseNumber, true, current, 2);
 						}
 						else
 						{
-							strNotInActionCode = strNotInActionCode + GenerateNodeTest(b, list, ref iri, true, stChild1, 2);
+							strNotInActionCode = strNotInActionCode + GenerateNodeTest(b, list, ref caseNumber, true, current, 2);
 						}
 					}
 					else if (branch == 1)
 					{
-						strInActionCode = strInActionCode + GenerateNodeTest(b, list, ref iri, false, stChild1, 2);
+						strInActionCode = strInActionCode + GenerateNodeTest(b, list, ref caseNumber, false, current, 2);
 					}
 					else
 					{
-						strNotInActionCode = strNotInActionCode + GenerateNodeTest(b, list, ref iri, false, stChild1, 2);
+						strNotInActionCode = strNotInActionCode + GenerateNodeTest(b, list, ref caseNumber, false, current, 2);
 					}
 
-					var tvpCtr2 = 0;
-					while (tvpCtr2 < tvpC.Nodes.Count)
+					var grandchildIndex = 0;
+					while (grandchildIndex < childNode.Nodes.Count)
 					{
-						stChild1 = (SM_Node)tvpC.Nodes[tvpCtr2].Tag;
-						if (tvpCtr2 == 0)
+						current = (SM_Node)childNode.Nodes[grandchildIndex].Tag;
+						if (grandchildIndex == 0)
 						{
 							if (branch == 1)
 							{
-								strInActionCode = strInActionCode + GenerateNodeTest(b, list, ref iri, true, stChild1, 3);
+								strInActionCode = strInActionCode + GenerateNodeTest(b, list, ref caseNumber, true, current, 3);
 							}
 							else
 							{
-								strNotInActionCode = strNotInActionCode + GenerateNodeTest(b, list, ref iri, true, stChild1, 3);
+								strNotInActionCode = strNotInActionCode + GenerateNodeTest(b, list, ref caseNumber, true, current, 3);
 							}
 						}
 						else if (branch == 1)
 						{
-							strInActionCode = strInActionCode + GenerateNodeTest(b, list, ref iri, false, stChild1, 3);
+							strInActionCode = strInActionCode + GenerateNodeTest(b, list, ref caseNumber, false, current, 3);
 						}
 						else
 						{
-							strNotInActionCode = strNotInActionCode + GenerateNodeTest(b, list, ref iri, false, stChild1, 3);
+							strNotInActionCode = strNotInActionCode + GenerateNodeTest(b, list, ref caseNumber, false, current, 3);
 						}
 						if (branch == 1)
 						{
@@ -341,7 +312,7 @@ unsafe partial class Module1
 							strNotInActionCode = strNotInActionCode + textArray[3] + @"}
 ";
 						}
-						tvpCtr2++;
+						grandchildIndex++;
 					}
 					if (branch == 1)
 					{
@@ -353,7 +324,7 @@ unsafe partial class Module1
 						strNotInActionCode = strNotInActionCode + textArray[2] + @"}
 ";
 					}
-					tvpCtr1++;
+					childIndex++;
 				}
 				if (branch == 1)
 				{
@@ -365,7 +336,7 @@ unsafe partial class Module1
 					strNotInActionCode = strNotInActionCode + textArray[1] + @"}
 ";
 				}
-				tvpCtr++;
+				topIndex++;
 			}
 
 			// When a Super node exists, the countdown becomes "else if(Duration>0)", chained after
@@ -394,39 +365,39 @@ unsafe partial class Module1
 ";
 			str = str + textArray[1] + @"{
 ";
-			var tvpEnumerator0 = list.GetEnumerator();
+			var nodeEnumerator = list.GetEnumerator();
 			var ac = default(SM_Action);
 			var durationStr = "Duration";
-			var actuatorType = default(ACTION_TYPE);
-			var tvpEnumerator1 = default(List<SM_Acuator>.Enumerator);
-			if (tvpEnumerator0.MoveNext())
+			var actionType = default(ACTION_TYPE);
+			var actuatorEnumerator = default(List<SM_Acuator>.Enumerator);
+			if (nodeEnumerator.MoveNext())
 			{
 				do
 				{
-					node = tvpEnumerator0.Current;
+					node = nodeEnumerator.Current;
 					// Each collected node becomes a case keyed by its Index, so two nodes with the
 					// same Index would give duplicate case labels.
 					str = str + textArray[2] + "case " + node.Index + @":
 ";
-					tvpEnumerator1 = node.Action.actuators.GetEnumerator();
-					var st = default(SM_Acuator);
-					if (tvpEnumerator1.MoveNext())
+					actuatorEnumerator = node.Action.actuators.GetEnumerator();
+					var actuator = default(SM_Acuator);
+					if (actuatorEnumerator.MoveNext())
 					{
 						do
 						{
-							st = tvpEnumerator1.Current;
-							var strVar = AI_Manager.Actions[st.index].Name;
-							if (AI_Manager.Actions[st.index].VarType != VariableType.Bool)
+							actuator = actuatorEnumerator.Current;
+							var strVar = AI_Manager.Actions[actuator.index].Name;
+							if (AI_Manager.Actions[actuator.index].VarType != VariableType.Bool)
 							{
 								// For an InOut actuator, the value Min - 1 means no assignment is
 								// emitted, and the variable keeps its previous value.
-								if (AI_Manager.Actions[st.index].bInOut != InOut.InOut || st.val != AI_Manager.Actions[st.index].Min - 1)
+								if (AI_Manager.Actions[actuator.index].bInOut != InOut.InOut || actuator.val != AI_Manager.Actions[actuator.index].Min - 1)
 								{
-									str = str + textArray[3] + strVar + @"=" + st.val + @";
+									str = str + textArray[3] + strVar + @"=" + actuator.val + @";
 ";
 								}
 							}
-							else if (st.val == 0)
+							else if (actuator.val == 0)
 							{
 								str = str + textArray[3] + strVar + @" = false;
 ";
@@ -436,14 +407,14 @@ unsafe partial class Module1
 								str = str + textArray[3] + strVar + @" = true;
 ";
 							}
-						} while (tvpEnumerator1.MoveNext());
+						} while (actuatorEnumerator.MoveNext());
 					}
 					durationStr = "Duration";
 					ac = node.Action;
-					actuatorType = ac.type;
-					if (actuatorType == ACTION_TYPE.Super)
+					actionType = ac.type;
+					if (actionType == ACTION_TYPE.Super)
 						durationStr = "SuperDuration";
-					switch (actuatorType)
+					switch (actionType)
 					{
 						default:
 							if (ac.KeyAction == TribotKeyAction.GameEnd)
@@ -495,8 +466,7 @@ unsafe partial class Module1
 							}
 							else if (ac.KeyAction == TribotKeyAction.Teleport1 || ac.KeyAction == TribotKeyAction.Teleport2 || ac.KeyAction == TribotKeyAction.Teleport3)
 							{
-								var tv1 = (int)ac.KeyAction - 7;
-								str = str + textArray[3] + " Teleport =" + tv1 + @";  
+								str = str + textArray[3] + " Teleport =" + ((int)ac.KeyAction - 7) + @";  
 ";
 								str = str + textArray[3] + @"LoadedObjects = 0;
 ";
@@ -683,12 +653,12 @@ unsafe partial class Module1
 					{
 						// Every space is removed, including spaces inside tokens. Code shorter
 						// than 3 characters after stripping is skipped.
-						stc = node.Action.State_Action.Replace(" ", "");
-						if (stc.Length > 2)
+						stateCode = node.Action.State_Action.Replace(" ", "");
+						if (stateCode.Length > 2)
 						{
 							// Each statement is put on its own line after the semicolon, indented
 							// at the deeper level.
-							innerCode = stc.Replace(";", ";\r\n" + textArray[5]);
+							innerCode = stateCode.Replace(";", ";\r\n" + textArray[5]);
 							str = str + textArray[3] + innerCode + "\r\n";
 						}
 					}
@@ -701,7 +671,7 @@ unsafe partial class Module1
 					}
 					str = str + textArray[3] + @"break;
 ";
-				} while (tvpEnumerator0.MoveNext());
+				} while (nodeEnumerator.MoveNext());
 			}
 			str = str + textArray[2] + @"default:
 ";
