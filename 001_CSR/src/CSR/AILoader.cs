@@ -52,146 +52,115 @@ namespace CSR
         }
         public void UnLoadAI()
         {
-            // Only the call goes through the local copy; Free and the reset use the field, and
             // m_loader is set to null so later calls see no loader and return their sentinels.
-            CLoader * loader = m_loader;
-	        if ( loader != null )
+	        if ( m_loader != null )
 	        {
-                NativeLoader.UnLoadAI(loader);
+                NativeLoader.UnLoadAI(m_loader);
 		        NativeLoader.Free(m_loader);        
 		        m_loader = null;        
 	        }
         }
         public bool SetGameID(int GameID)
         {
-            CLoader * loader;
-	        loader = m_loader;
-	        if ( loader != null )
-		        return NativeLoader.SetGameID(loader, GameID);
+	        if ( m_loader != null )
+		        return NativeLoader.SetGameID(m_loader, GameID);
 	        else
 		        return false;
         }
 
         public bool SetTeamID(Int32 TeamID)
         {
-            CLoader * loader; 
-	        loader = m_loader;
-	        if ( loader != null )
-		        return NativeLoader.SetTeamID(loader, TeamID);
+	        if ( m_loader != null )
+		        return NativeLoader.SetTeamID(m_loader, TeamID);
 	        else
 		        return false;
         }
 
         public int GetGameID()
         {
-            CLoader * loader;
-	        loader = m_loader;
-	        if ( loader != null )
-                return NativeLoader.GetGameID(loader);
+	        if ( m_loader != null )
+                return NativeLoader.GetGameID(m_loader);
 	        else
 		        return -1;
         }
         public int LoadPy(int RobID)
         {
-	        CLoader * loader;
-	        loader = m_loader;
-	        if ( loader != null )
-		        return NativeLoader.LoadPy(loader, RobID);
+	        if ( m_loader != null )
+		        return NativeLoader.LoadPy(m_loader, RobID);
 	        else
 		        return -1;
         }
         public void UnLoadPy()
         {
-            CLoader * loader;
-	        loader = m_loader;
-	        if ( loader != null )
-                NativeLoader.UnLoadPy(loader);        
+	        if ( m_loader != null )
+                NativeLoader.UnLoadPy(m_loader);        
         }
         public string GetDebugInfo()
         {
-	        CLoader * loader;
-	        sbyte* ret;
-	        loader = m_loader;
-
 	        // With no loader this returns an empty string, not null, so callers can use the result
 	        // without a null check.
-	        if (loader == null)
+	        if (m_loader == null)
 		        return "";
-            ret = NativeLoader.GetDebugInfo(loader);
-            return PtrToStringUtf8(ret);
+            return PtrToStringUtf8(NativeLoader.GetDebugInfo(m_loader));
         }
         public int GetCurAction()
         {
-            CLoader * loader; 
-	        loader = m_loader;
-	        if (loader == null)
+	        if (m_loader == null)
 		        return -1;
 	        else
-                return NativeLoader.GetCurAction(loader);
+                return NativeLoader.GetCurAction(m_loader);
         }
 
         public bool IsGameEnd()
         {
-            CLoader * loader;
-	        loader = m_loader;
-	        if (loader == null)
+	        if (m_loader == null)
 		        return false;
 	        else
-                return NativeLoader.IsGameEnd(loader);
+                return NativeLoader.IsGameEnd(m_loader);
         }
         public bool SetSuperObj(Int32 X, Int32 Y, Int32 num)
         {
-	        CLoader * loader;
-	        loader = m_loader;
-	        if ( loader != null )
-		        return NativeLoader.SetSuperObj(loader, X, Y, num);
+	        if ( m_loader != null )
+		        return NativeLoader.SetSuperObj(m_loader, X, Y, num);
 	        else
 		        return false;
         }
 
         public int GetTeleport()
         {
-	        CLoader * loader;
-	        loader = m_loader;
-	        if (loader == null )
+	        if (m_loader == null )
 		        return -1;        
 	        else
-                return NativeLoader.GetTeleport(loader);
+                return NativeLoader.GetTeleport(m_loader);
         }
         public int GetCurStep()
         {
-	        CLoader * loader;
-	        loader = m_loader;
-	        if ( loader == null )
+	        if ( m_loader == null )
 		        return -1;        
 	        else
-                return NativeLoader.GetCurStep(loader);
+                return NativeLoader.GetCurStep(m_loader);
         }
         public int SetTask(int stepID, Int32 ActID, float X, float Y, float Z, float rHead, int WaitTime, int bSucktionCup)
         {
-	        CLoader * loader;
-	        loader = m_loader;
-	        if ( loader != null )
-                return NativeLoader.SetTask(loader, stepID, ActID, X, Y, Z, rHead, WaitTime, bSucktionCup);
+	        if ( m_loader != null )
+                return NativeLoader.SetTask(m_loader, stepID, ActID, X, Y, Z, rHead, WaitTime, bSucktionCup);
             // -1 reports that no loader is present.
             return -1;
         }
 
         public void SetImgSize(Int32 width, Int32 height)
         {
-            CLoader * loader;
-	        loader = m_loader;
-	        if ( loader != null )
-                NativeLoader.SetImgSize(loader, width, height);	
+	        if ( m_loader != null )
+                NativeLoader.SetImgSize(m_loader, width, height);	
         }     
 
         /// <summary>
         /// Only the disposing path releases the native loader; Delete is called whether or not
         /// m_loader is null, and m_loader is then reset so later calls see no loader.
         /// </summary>
-        protected void Dispose(Boolean b)
+        protected void Dispose(Boolean disposing)
         {
-            if (b)
+            if (disposing)
             {
                 NativeLoader.Delete(m_loader);
                 m_loader = null;
