@@ -321,8 +321,7 @@ namespace CSR
             vd._VarType = _VarType;
             vd._Name = _Name;
             vd._ReadOnly = _ReadOnly;
-            String st = _InitialValue;
-            vd._InitialValue = st;
+            vd._InitialValue = _InitialValue;
             vd._ArraryLength = _ArraryLength;
             return vd;
         }
@@ -617,19 +616,13 @@ namespace CSR
         {
             StatementDesp sd = new StatementDesp();
 
-            // Point is a struct, so assigning it copies the value; the second assignment below
-            // writes the same value again.
-            Point p = this._Location;
-            sd._Location = p;
-
             foreach (ExpressionDesp de in _Expressions)
             {
                 sd._Expressions.Add(de.Clone());
             }
             sd._In_Pin = _In_Pin;
             sd._Keyword = _Keyword;
-            Point pp = _Location;
-            sd._Location = pp;
+            sd._Location = _Location;
             sd._Name = _Name;
             sd._Out_Pin = _Out_Pin;
             sd._Width = _Width;

@@ -58,8 +58,8 @@ namespace CSR
     public class SM_State
     {
         /// <summary>
-        /// An XML element name cannot contain a space, so this name may fail when XmlSerializer is
-        /// built for the type; keep the existing text if saved files depend on it.
+        /// XmlSerializer writes the space of this name as _x0020_ (Sensores_x0020_Ranage); keep the
+        /// text, as saved files depend on it.
         /// </summary>
         [XmlArray("Sensores Ranage")]
         [XmlArrayItem("Sennsor", typeof(SM_Sensor))]
