@@ -134,9 +134,9 @@ namespace VSS_Setup
                     return;
                 }
                 Directory.CreateDirectory(tB_DIR.Text);
-                // MyHelp may prompt, delete map folders, or refuse. On false the form stays as it
-                // was.
-                if (!MyHelp())
+                // CheckLanguageAndRecordMap may prompt, delete map folders, or refuse. On false the
+                // form stays as it was.
+                if (!CheckLanguageAndRecordMap())
                     return;
 
                 label2.Text = Get("Installing : It may take several minutes! ", "正在安装，可能需要几分钟！");
@@ -228,7 +228,7 @@ namespace VSS_Setup
         /// Returns false to abort the install. cur_dsi is the same object as defSysInfo, so changes
         /// here are what Install saves.
         /// </summary>
-        private Boolean MyHelp()
+        private Boolean CheckLanguageAndRecordMap()
         {  
             DefaultSysInfo cur_dsi = defSysInfo;
             if (!II.bMap)
@@ -291,7 +291,7 @@ namespace VSS_Setup
             ObjectXMLSerializer<DefaultSysInfo>.Save(defSysInfo, gps_fn);
         }
 
-        private void CopeFile(string source, string target)
+        private void CopyFile(string source, string target)
         {
             if (!File.Exists(source)) return;
             // Setting Archive alone clears ReadOnly, so the overwrite does not fail on a read-only
@@ -315,7 +315,7 @@ namespace VSS_Setup
                 // Only files that did not exist before are logged.
                 if(!File.Exists(tfile))
                     log.files.Add(tfile);
-                CopeFile(fi.FullName, tfile);
+                CopyFile(fi.FullName, tfile);
             }
             DirectoryInfo[] dirs = di.GetDirectories();
             if (dirs == null || dirs.Count() < 1) return;
@@ -333,7 +333,7 @@ namespace VSS_Setup
                 string tfile = fi.FullName.Replace(SourceDIR, II.CSRS_Dir);
                 if (!File.Exists(tfile))
                     log.files.Add(tfile);
-                CopeFile(fi.FullName, tfile);                
+                CopyFile(fi.FullName, tfile);                
             }
             DirectoryInfo[] dirs = di.GetDirectories();
             if (dirs == null || dirs.Count() < 1) return;
