@@ -74,7 +74,7 @@ public unsafe class CsrTests : IDisposable
         return errors;
     }
 
-    // ---------------- the jobs ----------------
+    // ---------------- what a user does ----------------
 
     [Fact]
     public void Generate_WritesTheCProgramOfASavedAI_ThatCompilesAsASharedLibrary()
@@ -161,7 +161,7 @@ public unsafe class CsrTests : IDisposable
         Assert.Equal(new[] { 1, 4 }, new[] { back.Level, back.Action.Duration });
     }
 
-    // ---------------- the rules the jobs rest on ----------------
+    // ---------------- the rules underneath ----------------
 
     [Fact]
     public void GeneratedGame0_RunsSuperAndNonInterruptNodes_AndEndsTheGame()

@@ -144,7 +144,7 @@ public class SetupTests : IDisposable
             if (Directory.Exists(dir)) Directory.Delete(dir, true);
     }
 
-    // ---------------- the jobs ----------------
+    // ---------------- what a user does ----------------
 
     [Fact]
     public void Start_ShowsTheTextsInThePackageLanguageAndTheDefaultFolder()
@@ -201,7 +201,7 @@ public class SetupTests : IDisposable
         Assert.True(form.IsDisposed);
     }
 
-    // ---------------- the rules the jobs rest on ----------------
+    // ---------------- the rules underneath ----------------
 
     [Fact]
     public void Install_RefusesAFolderShorterThan12Characters()
